@@ -1,0 +1,4 @@
+namespace gui
+{
+    public delegate void DateTimeEventHandler(object sender, DateTimeEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace gui
+{
+    public delegate void GetEventHandler(object sender, GetEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace gui
+{
+    public delegate void InputStrEventHandler(object sender, InputStrEventArgs e);
+}

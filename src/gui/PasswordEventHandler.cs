@@ -1,0 +1,4 @@
+namespace gui
+{
+    public delegate void PasswordEventHandler(object sender, PasswordEventArgs e);
+}

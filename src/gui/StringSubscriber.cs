@@ -1,0 +1,145 @@
+using System;
+using System.Windows.Forms;
+using System.Resources;
+
+
+namespace gui
+{
+    public class StringSubscriber : ValueSubscriber
+    {
+        protected int maxlen;
+
+        public StringSubscriber(int ch_id, string caption, int maxlen, bool changeable)
+            : base(ch_id, caption, changeable)
+        {
+            this.maxlen = maxlen;
+            lblValue.AutoEllipsis = true;
+            lblValue.AutoSize = false;
+            string type = "STRING";
+            dataOut.Name = caption;
+            dataOut.Type = type;
+        }
+
+        public StringSubscriber(int ch_id, string caption, int maxlen)
+            : base(ch_id, caption, true)
+        {
+            this.maxlen = maxlen;
+            lblValue.AutoEllipsis = true;
+            lblValue.AutoSize = false;
+            string type = "STRING";
+            dataOut.Name = caption;
+            dataOut.Type = type;
+        }
+
+        public StringSubscriber(int ch_id, string caption)
+            : base(ch_id, caption)
+        {
+            maxlen = -1;
+            lblValue.AutoEllipsis = true;
+            lblValue.AutoSize = false;
+            string type = "STRING";
+            dataOut.Name = caption;
+            dataOut.Type = type;
+        }
+
+        public override unsafe string GetValueString(void* data, ushort length)
+        {
+            ((sbyte *)data)[Module1.strnlen((sbyte *)data, (uint)length - 1)] = (sbyte)0;
+            return new string((sbyte *)data);
+        }
+
+        protected override unsafe void SubscriberEvent(object sender, GetEventArgs e)
+        {
+            if (!e.Error) {
+                if (e.DataLen - 1 > 0) {
+                    sbyte *s = (sbyte *)e.Data;
+                    s[Module1.strnlen(s, (uint)e.DataLen - 1)] = (sbyte)0;
+                    lblValue.Text = new string(s);
+                    
+                    string o = "\"" + lblValue.Text.ToString() + "\"" ;
+                    dataOut.Value = o;
+                    return;
+                }
+            }
+            dataOut.Value = "ERROR" ;
+        }
+    }
+
+    public partial class PasswordSubscriber : ValueSubscriber
+    {
+        protected ChangePasswordDialog dialog;
+
+        public PasswordSubscriber(uint ch_id, string caption)
+            : base((int)ch_id, caption, true, true)
+        {
+            lblValue.AutoEllipsis = true;
+            lblValue.AutoSize = false;
+            string type = "PASSWORD";
+            dataOut.Name = caption;
+            dataOut.Type = type;
+
+            btnChange.Click += new System.EventHandler(this.Label_Click);
+            new ToolTip().SetToolTip(btnChange, "Click to change this value");
+            dialog = new ChangePasswordDialog();
+
+            lblValue.DoubleClick += new System.EventHandler(this.Label_Click);
+            dialog.OnPasswordChange += new PasswordEventHandler(this.PasswordChange);
+            new ToolTip().SetToolTip(lblValue, "Double-click to change this value");
+        }
+
+        protected override void SubscriberEvent(object sender, GetEventArgs e)
+        {
+            ChangePasswordDialog e1 = dialog;
+            if (e1 != null)
+            {
+                if (e1.Visible == true) dialog.Close();
+            }
+            lblValue.Text = "";
+            dataOut.Value = null;
+        }
+
+        protected override void SubscriberReset(Object sender, GetEventArgs e)
+        {
+            lblValue.Text = "";
+            dataOut.Value = null;
+        }
+
+        protected void Label_Click(Object sender, EventArgs e)
+        {
+            ChangePasswordDialog e1 = dialog;
+            if (e1 != null)
+            {
+                if (e1.Visible == false)
+                {
+                    dialog.ShowDialog(lblValue.FindForm());
+                }
+            }
+        }
+    }
+
+    public class IPSubscriber : ValueSubscriber
+    {
+        public IPSubscriber(int ch_id, string caption, bool changeable)
+            : base(ch_id, caption, changeable)
+        {
+            lblValue.AutoEllipsis = true;
+            lblValue.AutoSize = false;
+            string type = "IP";
+            dataOut.Name = caption;
+            dataOut.Type = type;
+        }
+    }
+
+    public class MACSubscriber : ValueSubscriber
+    {
+        public MACSubscriber(int ch_id, string caption)
+            : base(ch_id, caption, true)
+        {
+            lblValue.AutoEllipsis = true;
+            lblValue.AutoSize = false;
+            string type = "MAC";
+            dataOut.Name = caption;
+            dataOut.Type = type;
+        }
+    }
+}

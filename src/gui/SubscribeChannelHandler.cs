@@ -1,0 +1,4 @@
+namespace gui
+{
+    public delegate void SubscribeChannelHandler(object sender, int channelId);
+}
