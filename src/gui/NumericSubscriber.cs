@@ -59,7 +59,8 @@ namespace gui
 
             this.minVal = minVal;
             this.maxVal = maxVal;
-            inp.SetHint("Input range: "+minVal.ToString(fmt)+" to "+maxVal.ToString(fmt)+" "+unit);
+            if (inp != null)
+                inp.SetHint("Input range: "+minVal.ToString(fmt)+" to "+maxVal.ToString(fmt)+" "+unit);
 
             return true;
         }
@@ -176,9 +177,9 @@ namespace gui
             }
             
             if (isUnsigned)
-                val = (uint)(d / scaler);
+                val = (uint)Math.Round((d - offset) / scaler);
             else
-                val = (uint)(d / scaler);
+                val = (uint)(int)Math.Round((d - offset) / scaler);
 
             switch(Size) {
             case 1:
@@ -215,7 +216,7 @@ namespace gui
             if (isUnsigned && (minVal < 0 || maxVal < 0))
                 this.isUnsigned = false;
 
-            if (minVal != 0 || maxVal != 0)
+            if (inp != null && (minVal != 0 || maxVal != 0))
                 inp.SetHint("Input range: "+minVal.ToString(fmt)+" to "+maxVal.ToString(fmt)+" "+unit);
 
             Size = size;

@@ -1,6 +1,8 @@
 using System;
 using System.Windows.Forms;
 using System.Resources;
+using System.Text;
+using System.Globalization;
 
 
 namespace gui
@@ -62,6 +64,22 @@ namespace gui
                 }
             }
             dataOut.Value = "ERROR" ;
+        }
+
+        protected override unsafe int StringToData(string s, void** data)
+        {
+            if (maxlen >= 0 && s.Length > maxlen) {
+                MessageBox.Show("Text too long (Maximum is "+maxlen+" characters)", "Failure",
+                                MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return -1;
+            }
+
+            byte[] b = Encoding.Default.GetBytes(s + "\0");
+            byte* d = (byte*)Module1.rl(b.Length);
+            for (int i = 0; i < b.Length; i++)
+                d[i] = b[i];
+            *data = d;
+            return b.Length;
         }
     }
 
@@ -128,6 +146,28 @@ namespace gui
             dataOut.Name = caption;
             dataOut.Type = type;
         }
+
+        protected unsafe override void SubscriberEvent(object sender, GetEventArgs e)
+        {
+            if (e.Error)
+            {
+                dataOut.Value = "ERROR";
+                return;
+            }
+
+            byte* data = (byte*)e.Data;
+            if (e.DataLen >= 4)
+            {
+                string sep = ".";
+                lblValue.Text = *data + sep + *(data + 1) + sep + *(data + 2) + sep + *(data + 3);
+                dataOut.Value = lblValue.Text;
+            }
+        }
+
+        protected override unsafe int StringToData(string s, void** data)
+        {
+            return AddressToData(s, '.', NumberStyles.None, 4, data);
+        }
     }
 
     public class MACSubscriber : ValueSubscriber
@@ -140,6 +180,30 @@ namespace gui
             string type = "MAC";
             dataOut.Name = caption;
             dataOut.Type = type;
+        }
+
+        protected unsafe override void SubscriberEvent(object sender, GetEventArgs e)
+        {
+            if (e.Error)
+            {
+                dataOut.Value = "ERROR";
+                return;
+            }
+
+            byte* data = (byte*)e.Data;
+            if (e.DataLen >= 6)
+            {
+                string[] parts = new string[6];
+                for (int i = 0; i < 6; i++)
+                    parts[i] = data[i].ToString("X2");
+                lblValue.Text = string.Join(":", parts);
+                dataOut.Value = lblValue.Text;
+            }
+        }
+
+        protected override unsafe int StringToData(string s, void** data)
+        {
+            return AddressToData(s, ':', NumberStyles.AllowHexSpecifier, 6, data);
         }
     }
 }

@@ -130,6 +130,19 @@ namespace gui
             pane.Controls.Add(btnPrint);
             pane.Controls.Add(lblStatus);
 
+            // Sort order
+            lblSort = new Label();
+            lblSort.AutoSize = true;
+            lblSort.TextAlign = ContentAlignment.MiddleRight;
+            lblSort.Dock = DockStyle.Fill;
+            lblSort.Text = "Sort by";
+            btnSort = new Button();
+            btnSort.Size = new Size(80, 23);
+            btnSort.Text = "Timestamp";
+            btnSort.Click += Button_Sort_Click;
+            pane.Controls.Add(lblSort);
+            pane.Controls.Add(btnSort);
+
             pane.SetColumnSpan(lbl, 7);
             pane.SetColumnSpan(listEvents, 7);
 
@@ -156,6 +169,7 @@ namespace gui
             }
 
             Entries.Sort(Sorter);
+            ShowEntries();
         }
 
         public unsafe void PrintPage(object sender, PrintPageEventArgs ev)

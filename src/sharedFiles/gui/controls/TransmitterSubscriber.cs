@@ -2,6 +2,9 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
+using System.Resources;
+using System.Reflection;
+using System.Collections.Generic;
 
 namespace gui
 {
@@ -30,6 +33,41 @@ namespace gui
         protected Point AntPointB;
         protected Point ChangeoverPoint;
         protected ImageList lst;
+
+        /// <param name="ch_ids">Channels of TxA, AntA, DlA, TxB, AntB, DlB and Changeover</param>
+        /// <param name="imageName">The diagram in gui.gui</param>
+        /// <param name="points">Where each lamp is drawn on the diagram, in the order of ch_ids</param>
+        public TransmitterSubscriber(IEnumerable<int> ch_ids, string imageName, Point[] points)
+            : base(ch_ids)
+        {
+            TxPointA = points[0];
+            AntPointA = points[1];
+            DlPointA = points[2];
+            TxPointB = points[3];
+            AntPointB = points[4];
+            DlPointB = points[5];
+            ChangeoverPoint = points[6];
+
+            ResourceManager rm = new ResourceManager("gui.gui", Assembly.GetExecutingAssembly());
+            pbTx = new PictureBox();
+            pbTx.SizeMode = PictureBoxSizeMode.AutoSize;
+            pbTx.Anchor = AnchorStyles.None;
+            pbTx.Image = (Image)rm.GetObject(imageName);
+
+            lst = new ImageList();
+            lst.Images.Add("off", (Image)rm.GetObject("LED_WHITE_OFF"));
+            lst.Images.Add("green", (Image)rm.GetObject("LED_GREEN_ON"));
+            lst.Images.Add("yellow", (Image)rm.GetObject("LED_YELLOW_ON"));
+            lst.Images.Add("red", (Image)rm.GetObject("LED_RED_ON"));
+
+            pane.ColumnCount = 1;
+            pane.ColumnStyles.Add(new ColumnStyle());
+            pane.RowCount = 1;
+            pane.RowStyles.Add(new RowStyle());
+            pane.Controls.Add(pbTx);
+
+            SubscriberReset(this, null); // all lamps off
+        }
 
         public override void Tick(object sender, EventArgs e)
         {

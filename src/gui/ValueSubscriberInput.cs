@@ -1,0 +1,47 @@
+using System.Globalization;
+using System.Windows.Forms;
+
+namespace gui
+{
+    public abstract partial class ValueSubscriber
+    {
+        /// <summary>
+        /// Writes the value typed into the input dialog
+        /// </summary>
+        protected unsafe void InputReady(object sender, InputStrEventArgs e)
+        {
+            void* data = null;
+            int length = StringToData(e.Value, &data);
+            if (length > 0)
+            {
+                raise_OnSet(this, new SetEventArgs(GetChannel(), data, (ushort)length));
+                HGlobal.Free(data);
+            }
+        }
+
+        /// <summary>
+        /// Parses count numbers separated by sep (an IP or MAC address) into as many bytes
+        /// </summary>
+        /// <returns>count, or -1 after telling the user that s is no such address</returns>
+        protected static unsafe int AddressToData(string s, char sep, NumberStyles style, int count, void** data)
+        {
+            string[] parts = s.Trim().Split(sep);
+            byte[] b = new byte[count];
+            bool ok = parts.Length == count;
+            for (int i = 0; ok && i < count; i++)
+                ok = parts[i].Length > 0 && byte.TryParse(parts[i], style, CultureInfo.InvariantCulture, out b[i]);
+            if (!ok)
+            {
+                MessageBox.Show("Illegal address format", "Failure",
+                                MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                return -1;
+            }
+
+            byte* d = (byte*)Module1.rl(count);
+            for (int i = 0; i < count; i++)
+                d[i] = b[i];
+            *data = d;
+            return count;
+        }
+    }
+}
