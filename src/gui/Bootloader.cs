@@ -114,14 +114,14 @@ namespace gui
             pane.RowStyles.Add(new RowStyle());
             pane.RowStyles.Add(new RowStyle());
             pane.RowStyles.Add(new RowStyle());
-            pane.Controls.Add(lblTitle, 1, 1);
+            pane.Controls.Add(lblTitle, 0, 0);
             pane.SetColumnSpan(lblTitle, 2);
-            pane.Controls.Add(progress, 1, 2);
+            pane.Controls.Add(progress, 0, 1);
             pane.SetColumnSpan(progress, 2);
-            pane.Controls.Add(filepane, 1, 3);
+            pane.Controls.Add(filepane, 0, 2);
             pane.SetColumnSpan(filepane, 2);
-            pane.Controls.Add(lblStatus, 1, 4);
-            pane.Controls.Add(btn, 2, 4);
+            pane.Controls.Add(lblStatus, 0, 3);
+            pane.Controls.Add(btn, 1, 3);
 
             dots = 0;
         }
