@@ -128,6 +128,7 @@ namespace gui
 
         protected override void SubscriberReset(object sender, GetEventArgs e)
         {
+            programming = false;
             progress.Value = 0;
             txtFile.Enabled = true;
             btnBrowse.Enabled = true;
