@@ -74,12 +74,7 @@ namespace gui
                 return -1;
             }
 
-            byte[] b = Encoding.Default.GetBytes(s + "\0");
-            byte* d = (byte*)Module1.rl(b.Length);
-            for (int i = 0; i < b.Length; i++)
-                d[i] = b[i];
-            *data = d;
-            return b.Length;
+            return BytesToData(Encoding.Default.GetBytes(s + "\0"), data);
         }
     }
 

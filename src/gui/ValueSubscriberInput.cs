@@ -1,4 +1,6 @@
+using System;
 using System.Globalization;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace gui
@@ -37,11 +39,19 @@ namespace gui
                 return -1;
             }
 
-            byte* d = (byte*)Module1.rl(count);
-            for (int i = 0; i < count; i++)
-                d[i] = b[i];
+            return BytesToData(b, data);
+        }
+
+        /// <summary>
+        /// Copies b into data allocated with Module1.rl
+        /// </summary>
+        /// <returns>The length of b</returns>
+        protected static unsafe int BytesToData(byte[] b, void** data)
+        {
+            void* d = Module1.rl(b.Length);
+            Marshal.Copy(b, 0, (IntPtr)d, b.Length);
             *data = d;
-            return count;
+            return b.Length;
         }
     }
 }
