@@ -9,6 +9,8 @@ namespace gui.Tests
     {
         [Theory]
         [InlineData(1, false, new byte[] { 0x0c }, "1.2 V")]
+        [InlineData(1, false, new byte[] { 0xf4 }, "-1.2 V")]
+        [InlineData(2, false, new byte[] { 0xfe, 0xff }, "-0.2 V")]
         [InlineData(2, true, new byte[] { 0xfe, 0xff }, "6553.4 V")]
         [InlineData(4, false, new byte[] { 0xfe, 0xff, 0xff, 0xff }, "-0.2 V")]
         [InlineData(4, false, new byte[] { 0, 0, 0, 0x80 }, "n/a")]

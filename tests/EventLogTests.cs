@@ -130,7 +130,7 @@ namespace gui.Tests
             TestPage t = new TestPage();
             EventList s = t.Add(new EventList());
             Details d = t.Add(new Details(status.Page));
-            byte[] answer = { 5, 0, 2, 0, 0x10, 0x00, 6, 0, 1, 0, 0x01, 7, 0, 1, 0, 0 };
+            byte[] answer = { 5, 0, 2, 0, 0xf0, 0xff, 6, 0, 1, 0, 0x01, 7, 0, 1, 0, 0 };
 
             t.Send(14, Records(1000, 101));
             t.Send(50, answer);
@@ -145,7 +145,7 @@ namespace gui.Tests
             Assert.Equal(Records(1000, 101), t.Writes.Single().Value);
             Assert.True(d.Dialog.Visible);
             Assert.Equal("Event details", d.Dialog.Text);
-            Assert.Equal(new[] { "Transmitter A - 1970-01-01 00:16:40 Alarm", "Power: 1.6 W", "Fan" },
+            Assert.Equal(new[] { "Transmitter A - 1970-01-01 00:16:40 Alarm", "Power: -1.6 W", "Fan" },
                          TestPage.Lines(TestPage.Find<TextBox>(d.Dialog).Text));
             TestPage.Click(d.Dialog, "Close");
             Assert.False(d.Dialog.Visible);

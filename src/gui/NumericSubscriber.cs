@@ -70,10 +70,10 @@ namespace gui
             uint v;
             switch(Size) {
             case 1:
-                v = *(byte*)data;
+                v = isUnsigned ? *(byte*)data : (uint)*(sbyte*)data;
                 break;
             case 2:
-                v = *(ushort*)data;
+                v = isUnsigned ? *(ushort*)data : (uint)*(short*)data;
                 break;
             case 4:
                 v = *(uint*)data;
@@ -106,10 +106,10 @@ namespace gui
                 if (e.DataLen >= Size) {
                     switch(Size) {
                     case 1:
-                        v = *(byte *)e.Data;
+                        v = isUnsigned ? *(byte *)e.Data : (uint)*(sbyte *)e.Data;
                         break;
                     case 2:
-                        v = *(ushort *)e.Data;
+                        v = isUnsigned ? *(ushort *)e.Data : (uint)*(short *)e.Data;
                         break;
                     case 4:
                         v = *(uint *)e.Data;
