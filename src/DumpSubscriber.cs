@@ -37,12 +37,12 @@ namespace gui
 
 			private unsafe void ReleaseData()
 			{
-				if(data != null) HGlobal.Free(data);
+				if(data != null) Marshal.FreeHGlobal((IntPtr)data);
 			}
 
 			private unsafe void FinalizeData()
 			{
-				if(data != null) HGlobal.Free(data);
+				if(data != null) Marshal.FreeHGlobal((IntPtr)data);
 			}
 
 			public int GetChannel() { return channel; }
@@ -53,7 +53,7 @@ namespace gui
 			{
 				if(disposing)
 				{
-					if(data != null) HGlobal.Free(data);
+					if(data != null) Marshal.FreeHGlobal((IntPtr)data);
 				}
 				else
 				{

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 
 namespace gui
 {
@@ -21,7 +22,7 @@ namespace gui
 			public unsafe void Update(void* data, ushort size)
 			{
 				ReleaseData();
-				this.data = Module1.rl(size);
+				this.data = (void*)Marshal.AllocHGlobal(size);
 				Buffer.MemoryCopy(data, this.data, size, size);
 				this.size = size;
 			}

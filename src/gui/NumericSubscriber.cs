@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Resources;
 using System.Globalization;
+using System.Runtime.InteropServices;
 
 namespace gui
 {
@@ -183,19 +184,19 @@ namespace gui
 
             switch(Size) {
             case 1:
-                void* dd = Module1.rl(1);
+                void* dd = (void*)Marshal.AllocHGlobal(1);
                 *(void **)data = dd;
                 *(sbyte*)dd = (sbyte)val;
                 return 1;
                 
             case 2:
-                void* d2 = Module1.rl(2);
+                void* d2 = (void*)Marshal.AllocHGlobal(2);
                 *(void **)data = d2;
                 *(short*)d2 = (short)val;
                 return 2;
                 
             case 4:
-                void* d4 = Module1.rl(4);
+                void* d4 = (void*)Marshal.AllocHGlobal(4);
                 *(void**)data = d4;
                 *(int*)d4 = (int)val;
                 return 4;

@@ -17,7 +17,7 @@ namespace gui
             if (length > 0)
             {
                 raise_OnSet(this, new SetEventArgs(GetChannel(), data, (ushort)length));
-                HGlobal.Free(data);
+                Marshal.FreeHGlobal((IntPtr)data);
             }
         }
 
@@ -43,12 +43,12 @@ namespace gui
         }
 
         /// <summary>
-        /// Copies b into data allocated with Module1.rl
+        /// Copies b into data allocated with Marshal.AllocHGlobal
         /// </summary>
         /// <returns>The length of b</returns>
         protected static unsafe int BytesToData(byte[] b, void** data)
         {
-            void* d = Module1.rl(b.Length);
+            void* d = (void*)Marshal.AllocHGlobal(b.Length);
             Marshal.Copy(b, 0, (IntPtr)d, b.Length);
             *data = d;
             return b.Length;

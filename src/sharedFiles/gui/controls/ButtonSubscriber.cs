@@ -19,7 +19,7 @@ namespace gui
             if (subscribe)
                 Channels.Add(ch_id);
 
-            this.data = Module1.rl(dataLen);
+            this.data = (void*)Marshal.AllocHGlobal(dataLen);
             Buffer.MemoryCopy(data, this.data, dataLen, dataLen);
             this.dataLen = dataLen;
 
@@ -44,7 +44,7 @@ namespace gui
         protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             if (data != null)
-                HGlobal.Free(data);
+                Marshal.FreeHGlobal((IntPtr)data);
             data = null;
         }
 
