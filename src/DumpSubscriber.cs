@@ -49,7 +49,7 @@ namespace gui
 			public unsafe void* GetData() { return data; }
 			public ushort GetSize() { return size; }
 			public string GetTitle() { return title; }
-			protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+			protected virtual unsafe void Dispose(bool disposing)
 			{
 				if(disposing)
 				{

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-using System.Runtime.InteropServices;
-
 namespace gui
 {
 	/// <summary>
@@ -98,7 +96,7 @@ namespace gui
 		/// </summary>
 		/// <param name="ClearOldSubscription">True if need to clear all old subscriptions and relsubscribe all; false if just makes subscription sustain</param>
 		/// <param name="InvalidateData">True if need the data to be refreshed, which leaves the item 'valid'</param>
-		public void GotActive([MarshalAs(UnmanagedType.U1)] bool ClearOldSubscription, [MarshalAs(UnmanagedType.U1)] bool InvalidateData)
+		public void GotActive(bool ClearOldSubscription, bool InvalidateData)
 		{
 			if(ClearOldSubscription && OnUnsubscribeAllChannels != null) OnUnsubscribeAllChannels(this);
 

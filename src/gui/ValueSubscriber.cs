@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using System.Runtime.InteropServices;
 
 using nir;
 
@@ -22,7 +21,7 @@ namespace gui
 		/// <param name="caption">A caption of to be indicated. The caption will be static</param>
 		/// <param name="changeable">If set to true, a change button is added. Clicking it opens the input dialog, (as well as DoubleClicking the value)</param>
 		/// <param name="customDialog">Use own input dialog. If changeable is set to false, this will just be ignored.</param>
-		public ValueSubscriber(int ch_id, string caption, [MarshalAs(UnmanagedType.U1)] bool changeable, [MarshalAs(UnmanagedType.U1)] bool customDialog) : base(ch_id)
+		public ValueSubscriber(int ch_id, string caption, bool changeable, bool customDialog) : base(ch_id)
 		{ ValueSubscriberInit(caption, changeable, customDialog); }
 		/// <summary>
 		/// Use built-in InputDialog for value changing.
@@ -30,7 +29,7 @@ namespace gui
 		/// <param name="ch_id">Subscribing channel</param>
 		/// <param name="caption">A caption of to be indicated. The caption will be static</param>
 		/// <param name="changeable">If set to true, a change button is added. Clicking it opens the input dialog, (as well as DoubleClicking the value)</param>
-		public ValueSubscriber(int ch_id, string caption, [MarshalAs(UnmanagedType.U1)] bool changeable) : base(ch_id)
+		public ValueSubscriber(int ch_id, string caption, bool changeable) : base(ch_id)
 		{ ValueSubscriberInit(caption, changeable, false); }
 		/// <summary>
 		/// Minimal constructor
@@ -64,7 +63,7 @@ namespace gui
 
 
 		#region // init functions
-		private void ValueSubscriberInit(string caption, [MarshalAs(UnmanagedType.U1)] bool changeable, [MarshalAs(UnmanagedType.U1)] bool customDialog)
+		private void ValueSubscriberInit(string caption, bool changeable, bool customDialog)
 		{
 			lblName = new Label();
 			lblName.AutoSize = true;

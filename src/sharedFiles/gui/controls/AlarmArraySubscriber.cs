@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using System.Runtime.InteropServices;
 using System.Collections.Generic;
 
 namespace gui
@@ -83,7 +82,6 @@ namespace gui
 
             return txt;
         }
-        [return: MarshalAs(UnmanagedType.U1)]
         public override bool IsAlarmArraySubscriber()
         {
             return true;

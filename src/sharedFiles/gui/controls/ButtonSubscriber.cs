@@ -13,7 +13,7 @@ namespace gui
         private unsafe void* data;
         private ushort dataLen;
 
-        public unsafe ButtonSubscriber(int ch_id, string caption, void* data, ushort dataLen, [MarshalAs(UnmanagedType.U1)] bool subscribe)
+        public unsafe ButtonSubscriber(int ch_id, string caption, void* data, ushort dataLen, bool subscribe)
         {
             SetChannel = ch_id;
             if (subscribe)
@@ -41,7 +41,7 @@ namespace gui
             raise_OnSet(this, new SetEventArgs(SetChannel, data, dataLen));
         }
 
-        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual unsafe void Dispose(bool disposing)
         {
             if (data != null)
                 Marshal.FreeHGlobal((IntPtr)data);

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 
 namespace gui
 {
@@ -7,7 +6,7 @@ namespace gui
     {
         public CalibrationSubscriber(int get_ch_id, int set_ch_id, string caption, string unit,
             string fmt, double scaler, double offset, double minVal, double maxVal,
-            [MarshalAs(UnmanagedType.U1)]bool isUnsigned, int size)
+            bool isUnsigned, int size)
             : base(get_ch_id, caption, unit, fmt, scaler, offset, minVal, maxVal, isUnsigned, size)
         {
             SetChannel = set_ch_id;

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Resources;
 using System.Reflection;
-using System.Runtime.InteropServices;
 
 namespace gui
 {
@@ -61,7 +60,6 @@ namespace gui
             dataOut.Name = caption;
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
         public static bool TimeRef(uint period)
         {
             /* period is the number of ms between toggles.

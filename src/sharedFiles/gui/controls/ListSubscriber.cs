@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 
 namespace gui
 {
@@ -11,7 +10,7 @@ namespace gui
         protected List<string> Items;
         protected ListDialog dlg;
 
-        public ListSubscriber(int ch_id, string caption, [MarshalAs(UnmanagedType.U1)]bool changeable) : base(ch_id, caption, changeable, true)
+        public ListSubscriber(int ch_id, string caption, bool changeable) : base(ch_id, caption, changeable, true)
         {
             Items = new List<string>();
             if (changeable)
