@@ -25,9 +25,8 @@ namespace gui
                 new ToolTip().SetToolTip(lblValue, "Double-click to change this value");
             }
             pane.Blink = false;
-            string type = "TIMESTAMP";
             dataOut.Name = caption;
-            dataOut.Type = type;
+            dataOut.Type = "TIMESTAMP";
         }
 
         public DateTimeSubscriber(int ch_id, string caption, string fmt)
@@ -35,9 +34,8 @@ namespace gui
         {
             this.fmt = fmt;
             pane.Blink = false;
-            string type = "TIMESTAMP";
             dataOut.Name = caption;
-            dataOut.Type = type;
+            dataOut.Type = "TIMESTAMP";
         }
 
         protected override unsafe void SubscriberEvent(object sender, GetEventArgs e)
@@ -49,36 +47,26 @@ namespace gui
             }
             if (e.DataLen < 5)
                 return;
-            void *p = e.Data;
-            byte *b = (byte *)p;
-            rtc = rtc.AddSeconds(*(uint *)p);
-            rtc = rtc.AddMilliseconds(*(byte *)(b+4) * 10);
+            byte *b = (byte *)e.Data;
+            rtc = rtc.AddSeconds(*(uint *)b);
+            rtc = rtc.AddMilliseconds(*(b+4) * 10);
             lblValue.Text = rtc.ToString(fmt);
-            string o = rtc.ToString(fmt);
-            dataOut.Value = o;
+            dataOut.Value = rtc.ToString(fmt);
             lastDate = rtc;
         }
 
         protected override void SubscriberReset(Object sender, GetEventArgs e)
         {
-            DateTimeDialog e1 = dtd;
-            if (e1 != null)
-            {
-                if (e1.Visible == true) dtd.Close();
-            }
+            if (dtd != null && dtd.Visible) dtd.Close();
             lblValue.Text = "";
             dataOut.Value = null;
         }
 
         protected void Label_Click(Object sender, EventArgs e)
         {
-            DateTimeDialog e1 = dtd;
-            if (e1 != null)
+            if (dtd != null && !dtd.Visible)
             {
-                if (e1.Visible == false)
-                {
-                    dtd.ShowDateTime(lblValue.FindForm(), lastDate);
-                }
+                dtd.ShowDateTime(lblValue.FindForm(), lastDate);
             }
         }
     }

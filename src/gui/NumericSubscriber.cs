@@ -133,8 +133,7 @@ namespace gui
                             s = ((scaler * (int)v) + offset).ToString(fmt, CultureInfo.CurrentCulture);
                         lblValue.Text = unit == "" ? s : s+" "+unit;
                     }
-                    string o = lblValue.Text;
-                    dataOut.Value = o;
+                    dataOut.Value = lblValue.Text;
                     return;
                 }
             }
@@ -222,9 +221,8 @@ namespace gui
 
             Size = size;
 
-            string type = "LEVEL";
             dataOut.Name = lblName.Text;
-            dataOut.Type = type;
+            dataOut.Type = "LEVEL";
         }
     }
 }

@@ -47,7 +47,7 @@ namespace gui
                 if (e.DataLen > 1) {
                     unsafe {
                         sbyte *s = (sbyte *)e.Data;
-                        s[Module1.strnlen(s, (uint)e.DataLen-1)] = (sbyte)0;
+                        s[Module1.strnlen(s, (uint)e.DataLen-1)] = 0;
                         lblName.Text = new string(s);
                     }
                     dataOut.Name = lblName.Text;
@@ -55,23 +55,21 @@ namespace gui
                 return;
             }
 
-            int bitnum = bitIdx;
-            int bytenum = bitnum / 8;
+            int bytenum = bitIdx / 8;
             bool isSet;
-            if (e.DataLen <= bytenum || bitnum < 0)
+            if (e.DataLen <= bytenum || bitIdx < 0)
                 return;
 
             unsafe {
                 sbyte data = *((sbyte *)e.Data + bytenum);
-                isSet = ((data >> (bitnum % 8)) & 1) != 0;
+                isSet = ((data >> (bitIdx % 8)) & 1) != 0;
             }
 
             if (neglogic)
                 isSet = !isSet;
 
-            int val = isSet ? 1 : 0;
-            lblValue.ImageIndex = val;
-            dataOut.Value = isSet == true ? "1" : "0";
+            lblValue.ImageIndex = isSet ? 1 : 0;
+            dataOut.Value = isSet ? "1" : "0";
         }
 
         protected override void SubscriberReset(object sender, GetEventArgs e)
@@ -134,9 +132,8 @@ namespace gui
 
             pane.Blink = true;
 
-            string type = "ALARM";
             dataOut.Name = caption;
-            dataOut.Type = type;
+            dataOut.Type = "ALARM";
         }
     }
 }

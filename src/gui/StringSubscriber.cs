@@ -17,9 +17,8 @@ namespace gui
             this.maxlen = maxlen;
             lblValue.AutoEllipsis = true;
             lblValue.AutoSize = false;
-            string type = "STRING";
             dataOut.Name = caption;
-            dataOut.Type = type;
+            dataOut.Type = "STRING";
         }
 
         public StringSubscriber(int ch_id, string caption, int maxlen)
@@ -28,9 +27,8 @@ namespace gui
             this.maxlen = maxlen;
             lblValue.AutoEllipsis = true;
             lblValue.AutoSize = false;
-            string type = "STRING";
             dataOut.Name = caption;
-            dataOut.Type = type;
+            dataOut.Type = "STRING";
         }
 
         public StringSubscriber(int ch_id, string caption)
@@ -39,14 +37,13 @@ namespace gui
             maxlen = -1;
             lblValue.AutoEllipsis = true;
             lblValue.AutoSize = false;
-            string type = "STRING";
             dataOut.Name = caption;
-            dataOut.Type = type;
+            dataOut.Type = "STRING";
         }
 
         public override unsafe string GetValueString(void* data, ushort length)
         {
-            ((sbyte *)data)[Module1.strnlen((sbyte *)data, (uint)length - 1)] = (sbyte)0;
+            ((sbyte *)data)[Module1.strnlen((sbyte *)data, (uint)length - 1)] = 0;
             return new string((sbyte *)data);
         }
 
@@ -55,11 +52,10 @@ namespace gui
             if (!e.Error) {
                 if (e.DataLen - 1 > 0) {
                     sbyte *s = (sbyte *)e.Data;
-                    s[Module1.strnlen(s, (uint)e.DataLen - 1)] = (sbyte)0;
+                    s[Module1.strnlen(s, (uint)e.DataLen - 1)] = 0;
                     lblValue.Text = new string(s);
                     
-                    string o = "\"" + lblValue.Text.ToString() + "\"" ;
-                    dataOut.Value = o;
+                    dataOut.Value = "\"" + lblValue.Text + "\"";
                     return;
                 }
             }
@@ -87,9 +83,8 @@ namespace gui
         {
             lblValue.AutoEllipsis = true;
             lblValue.AutoSize = false;
-            string type = "PASSWORD";
             dataOut.Name = caption;
-            dataOut.Type = type;
+            dataOut.Type = "PASSWORD";
 
             btnChange.Click += new System.EventHandler(this.Label_Click);
             new ToolTip().SetToolTip(btnChange, "Click to change this value");
@@ -102,11 +97,7 @@ namespace gui
 
         protected override void SubscriberEvent(object sender, GetEventArgs e)
         {
-            ChangePasswordDialog e1 = dialog;
-            if (e1 != null)
-            {
-                if (e1.Visible == true) dialog.Close();
-            }
+            if (dialog != null && dialog.Visible) dialog.Close();
             lblValue.Text = "";
             dataOut.Value = null;
         }
@@ -119,13 +110,9 @@ namespace gui
 
         protected void Label_Click(Object sender, EventArgs e)
         {
-            ChangePasswordDialog e1 = dialog;
-            if (e1 != null)
+            if (dialog != null && !dialog.Visible)
             {
-                if (e1.Visible == false)
-                {
-                    dialog.ShowDialog(lblValue.FindForm());
-                }
+                dialog.ShowDialog(lblValue.FindForm());
             }
         }
     }
@@ -137,9 +124,8 @@ namespace gui
         {
             lblValue.AutoEllipsis = true;
             lblValue.AutoSize = false;
-            string type = "IP";
             dataOut.Name = caption;
-            dataOut.Type = type;
+            dataOut.Type = "IP";
         }
 
         protected unsafe override void SubscriberEvent(object sender, GetEventArgs e)
@@ -172,9 +158,8 @@ namespace gui
         {
             lblValue.AutoEllipsis = true;
             lblValue.AutoSize = false;
-            string type = "MAC";
             dataOut.Name = caption;
-            dataOut.Type = type;
+            dataOut.Type = "MAC";
         }
 
         protected unsafe override void SubscriberEvent(object sender, GetEventArgs e)

@@ -57,19 +57,16 @@ namespace gui
                 return;
             }
 
-            ushort length = e.DataLen;
-            if (length >= 1 && length <= 1)
+            if (e.DataLen == 1)
             {
                 Current = *(byte*)e.Data;
 
-                byte c = Current;
-                if (c >= Items.Count)
+                if (Current >= Items.Count)
                     lblValue.Text = "Out of range";
                 else
-                    lblValue.Text = Items[c];
+                    lblValue.Text = Items[Current];
 
-                string value = "\"" + lblValue.Text + "\"";
-                dataOut.Value = value;
+                dataOut.Value = "\"" + lblValue.Text + "\"";
             }
         }
 
@@ -88,7 +85,7 @@ namespace gui
         {
             if (dlg != null && dlg.Visible == false)
             {
-                dlg.ShowInput((Form)lblValue.FindForm(), Items, Current);
+                dlg.ShowInput(lblValue.FindForm(), Items, Current);
             }
         }
     }

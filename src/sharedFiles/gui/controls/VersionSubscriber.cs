@@ -25,9 +25,7 @@ namespace gui
             {
                 string sep = ".";
                 lblValue.Text = *(data + 3) + sep + *(data + 2) + sep + *(data + 1) + sep + *data;
-                string value = lblValue.Text;
-
-                dataOut.Value = value;
+                dataOut.Value = lblValue.Text;
             }
         }
     }
