@@ -10,18 +10,10 @@ namespace gui
         public static uint UpdateDuration = 0; // For fading
         protected uint Updated;
 
-        public IndicatorPanel() : base()
+        public IndicatorPanel()
         {
-            try
-            {
-                Blink = false;
-                Updated = 0;
-            }
-            catch
-            {
-                Dispose(true);
-                throw;
-            }
+            Blink = false;
+            Updated = 0;
         }
 
         public void Reset()
@@ -41,23 +33,20 @@ namespace gui
             {
                 Color highColor = Color.LightGreen;
                 Color backcolor = Parent.BackColor;
-                Color interpolated;
-                uint remain = Updated;
 
-                if (remain == 1)
+                if (Updated == 1)
                     BackColor = backcolor;
                 else
                 {
-                    float F = (float)remain / (float)UpdateDuration;
-                    float left = (float)1 - F;
+                    float F = (float)Updated / UpdateDuration;
+                    float left = 1 - F;
                     float r, g, b;
 
                     b = (float)Math.Floor(backcolor.B * left + highColor.B * F);
                     g = (float)Math.Floor(backcolor.G * left + highColor.G * F);
                     r = (float)Math.Floor(backcolor.R * left + highColor.R * F);
 
-                    interpolated = Color.FromArgb((int)Math.Floor(r), (int)g, (int)b);
-                    BackColor = interpolated;
+                    BackColor = Color.FromArgb((int)r, (int)g, (int)b);
                 }
 
                 --Updated;

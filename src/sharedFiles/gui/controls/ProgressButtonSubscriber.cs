@@ -8,22 +8,10 @@ namespace gui
 
         public unsafe ProgressButtonSubscriber(int ch_id, string caption, void* data, 
             ushort dataLen) : base(ch_id, caption, data, dataLen, false)
-        {            
-            bool allOk = false;
+        {
+            Channels.Add(ch_id);
 
-            try
-            {
-                Channels.Add(ch_id);
-
-                origCaption = caption;
-
-                allOk = true;
-            }
-            finally
-            {
-                if (!allOk)
-                    base.Dispose(true);
-            }
+            origCaption = caption;
         }
 
         protected unsafe override void SubscriberEvent(object sender, GetEventArgs e)
