@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Collections.Generic;
-using gui;
 
 namespace gui
 {
@@ -178,18 +177,15 @@ namespace gui
             float xpos = layout.Left;
             float ypos = layout.Top;
 
-            Rectangle layout2 = ev.MarginBounds;
-            double maxLinesDouble = layout2.Height / (float)printFont.GetHeight(ev.Graphics);
-            float maxLines = (float)(maxLinesDouble);
+            float maxLines = layout.Height / printFont.GetHeight(ev.Graphics);
 
             string Header = Application.ProductName;
             var headerloc = printFont.GetHeight(ev.Graphics) * 0 + ypos;
             ev.Graphics.DrawString(Header, printFont, Brushes.Black, xpos, headerloc, new StringFormat());
 
-            string Details = "";
-            Details = ((TabPage)GetParentPage()).Text + " for site " + new string(Module1.gui_site_name) + " - Printed at ";
+            string Details = GetParentPage().Text + " for site " + new string(Module1.gui_site_name) + " - Printed at ";
             Details += DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " - Page " + Convert.ToString(currentPrintPage);
-            headerloc = (float)(printFont.GetHeight(ev.Graphics) * 1 + ypos);
+            headerloc = printFont.GetHeight(ev.Graphics) * 1 + ypos;
             ev.Graphics.DrawString(Details, printFont, Brushes.Black, xpos, headerloc, new StringFormat());
 
             string Space = "";
@@ -206,13 +202,11 @@ namespace gui
 
             int add = 5;
             string line;
-            for (float fcount = (float)(5f); fcount < maxLines; add++, fcount++)
+            for (float fcount = 5f; fcount < maxLines; add++, fcount++)
             {
-                int line1 = currentPrintLine;
-                if (line1 >= Entries.Count) break;
-                currentPrintLine = line1 + 1;
-                line = Entries[line1].ToString();
-                headerloc = (float)(printFont.GetHeight(ev.Graphics) * (float)(add) + ypos);
+                if (currentPrintLine >= Entries.Count) break;
+                line = Entries[currentPrintLine++].ToString();
+                headerloc = printFont.GetHeight(ev.Graphics) * add + ypos;
                 ev.Graphics.DrawString(line, printFont, Brushes.Black, xpos, headerloc, new StringFormat());
             }
 
