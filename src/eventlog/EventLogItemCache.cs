@@ -98,8 +98,7 @@ namespace gui
         {
             DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             dt = dt.AddSeconds(Secs);
-            string t = dt.ToString(Fmt) + " ";
-            return t + CauseString;
+            return dt.ToString(Fmt) + " " + CauseString;
         }
     }
 }

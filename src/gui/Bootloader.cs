@@ -146,7 +146,7 @@ namespace gui
 
         protected void TextFile_Changed(Object sender, EventArgs e)
         {
-            btn.Enabled = (txtFile.Text != "" && File.Exists(txtFile.Text)) ? true : false;
+            btn.Enabled = txtFile.Text != "" && File.Exists(txtFile.Text);
         }
 
         protected void FileOk(object sender, CancelEventArgs e)

@@ -146,8 +146,7 @@ namespace gui
 
             // Remove unit
             if (unit != "" && s.Length >= unit.Length) {
-                string u = unit;
-                if (s.Substring(s.Length - u.Length) == u) {
+                if (s.Substring(s.Length - unit.Length) == unit) {
                     s = s.Substring(0, s.Length - unit.Length);
                 }
             }
@@ -184,19 +183,19 @@ namespace gui
             switch(Size) {
             case 1:
                 void* dd = (void*)Marshal.AllocHGlobal(1);
-                *(void **)data = dd;
+                *data = dd;
                 *(sbyte*)dd = (sbyte)val;
                 return 1;
                 
             case 2:
                 void* d2 = (void*)Marshal.AllocHGlobal(2);
-                *(void **)data = d2;
+                *data = d2;
                 *(short*)d2 = (short)val;
                 return 2;
                 
             case 4:
                 void* d4 = (void*)Marshal.AllocHGlobal(4);
-                *(void**)data = d4;
+                *data = d4;
                 *(int*)d4 = (int)val;
                 return 4;
             }

@@ -24,7 +24,7 @@ namespace gui
 			statusLayout.ColumnCount = columns;
 			for(int i = 0; i < columns; i++)
 			{
-				statusLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, (float)(100f / (float)columns)));
+				statusLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f / columns));
 			}
 
 			statusLayout.RowCount = rows;
@@ -49,7 +49,7 @@ namespace gui
 			statusLayout.ColumnCount = columns;
 			for(int i = 0; i < columns; i++)
 			{
-				statusLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, (float)(100f / (float)columns)));
+				statusLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f / columns));
 			}
 
 			statusLayout.RowCount = rows;

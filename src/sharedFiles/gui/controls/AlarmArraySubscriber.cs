@@ -64,15 +64,12 @@ namespace gui
             int end = length << 3;
 
             if (end > AlarmNames.Count + start)
-            {
-                start = Offset;
                 end = AlarmNames.Count + start;
-            }
 
             txt = "";
             for (i = start; i < end; i++)
             {
-                if ((((*((sbyte*)data + ((i) >> 3))) >> ((sbyte)(i) & 0x07)) & 0x01) != 0)
+                if ((((*((sbyte*)data + (i >> 3))) >> (i & 0x07)) & 0x01) != 0)
                 {
                     if (txt.Length != 0)
                         txt = txt + "\r\n";
@@ -98,17 +95,14 @@ namespace gui
             int nLen = e.DataLen << 3;
             int start = Offset;
             if (nLen > AlarmNames.Count + start)
-            {
-                start = Offset;
                 nLen = AlarmNames.Count + start;
-            }
 
             string txt = "";
             string txt2 = "";
 
             for (int i = start; i < nLen; i++)
             {
-                if ((((*(currentValue + ((i) >> 3))) >> ((sbyte)(i) & 0x07)) & 0x01) != 0)
+                if ((((*(currentValue + (i >> 3))) >> (i & 0x07)) & 0x01) != 0)
                 {
                     if (txt.Length != 0)
                     {
@@ -121,9 +115,7 @@ namespace gui
             }
 
             txtAlarms.Text = txt;
-            string tmp = "\"";
-            string str_value = tmp + txt2 + tmp;
-            dataOut.Value = str_value;
+            dataOut.Value = "\"" + txt2 + "\"";
         }
 
         protected override void SubscriberReset(object sender, GetEventArgs e)

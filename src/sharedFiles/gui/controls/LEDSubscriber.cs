@@ -66,11 +66,9 @@ namespace gui
              **/
             period = period << 1;
             DateTime dt = DateTime.Now;
-            uint offset = (uint)dt.Second * 1000;
-            uint ms = (uint)dt.Millisecond + offset;
-            byte index = (byte)((ms % period) < (period >> 1) ? 0 : 1);
+            uint ms = (uint)dt.Millisecond + (uint)dt.Second * 1000;
 
-            return index > 0;
+            return ms % period >= period >> 1;
         }
 
         public static int NextIndex(int state)
@@ -144,7 +142,7 @@ namespace gui
             if (e.DataLen >= 1)
             {
                 State = *data;
-                dataOut.Value = (State).ToString();
+                dataOut.Value = State.ToString();
             }
         }
 
