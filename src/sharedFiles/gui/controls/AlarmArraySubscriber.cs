@@ -20,13 +20,12 @@ namespace gui
             Offset = (offset > 0) ? offset : 0;
 
             // --- Label that holds the name ---
-            Label lbl = new Label();
-            lblName = lbl;
-            lbl.AutoSize = true;
-            lbl.TextAlign = ContentAlignment.MiddleLeft;
-            lbl.Padding = new Padding(2);
-            lbl.Dock = DockStyle.Fill;
-            lbl.Text = caption;
+            lblName = new Label();
+            lblName.AutoSize = true;
+            lblName.TextAlign = ContentAlignment.MiddleLeft;
+            lblName.Padding = new Padding(2);
+            lblName.Dock = DockStyle.Fill;
+            lblName.Text = caption;
             // --------------------
 
             // --- A textfield to subscribe the alarms
@@ -43,7 +42,7 @@ namespace gui
             pane.RowCount = 2;
             pane.RowStyles.Add(new RowStyle());
             pane.RowStyles.Add(new RowStyle());
-            pane.Controls.Add(lbl);
+            pane.Controls.Add(lblName);
             pane.Controls.Add(txtAlarms);
 
             dataOut.Type = "ALARMLIST";

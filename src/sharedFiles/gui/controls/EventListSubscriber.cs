@@ -42,21 +42,19 @@ namespace gui
             this.offset = offset;
 
             // --- Save file dialog ---
-            SaveFileDialog sfd = new SaveFileDialog();
-            saveFile = sfd;
-            sfd.Filter = "CSV file|*.csv";
-            sfd.Title = "Store eventlog";
-            sfd.FileOk += FileOk;
+            saveFile = new SaveFileDialog();
+            saveFile.Filter = "CSV file|*.csv";
+            saveFile.Title = "Store eventlog";
+            saveFile.FileOk += FileOk;
             // --------------------
 
             // --- Label that holds the name ---
-            Label lbl = new Label();
-            lblName = lbl;
-            lbl.AutoSize = true;
-            lbl.TextAlign = ContentAlignment.MiddleLeft;
-            lbl.Padding = new Padding(2);
-            lbl.Dock = DockStyle.Fill;
-            lbl.Text = caption;
+            lblName = new Label();
+            lblName.AutoSize = true;
+            lblName.TextAlign = ContentAlignment.MiddleLeft;
+            lblName.Padding = new Padding(2);
+            lblName.Dock = DockStyle.Fill;
+            lblName.Text = caption;
             // ---------------------
 
             // --- Eventlist --
@@ -121,7 +119,7 @@ namespace gui
             pane.RowStyles.Add(new RowStyle(SizeType.Percent, 100.0f));
             pane.RowStyles.Add(new RowStyle());
 
-            pane.Controls.Add(lbl);
+            pane.Controls.Add(lblName);
             pane.Controls.Add(listEvents);
             pane.Controls.Add(btnClear);
             pane.Controls.Add(btnSave);
@@ -142,7 +140,7 @@ namespace gui
             pane.Controls.Add(lblSort);
             pane.Controls.Add(btnSort);
 
-            pane.SetColumnSpan(lbl, 7);
+            pane.SetColumnSpan(lblName, 7);
             pane.SetColumnSpan(listEvents, 7);
 
 

@@ -9,22 +9,19 @@ namespace gui
 
         public HeadlineSubscriber(string caption, float size)
         {
-            Label headline = new Label();
-            headline.Text = caption;
-            headline.AutoSize = true;
-            headline.Padding = new Padding(2);
-            headline.TextAlign = ContentAlignment.MiddleCenter;
-            headline.Dock = DockStyle.Fill;
-            headline.Font = new Font(headline.Font.FontFamily, (float)(headline.Font.Size + size), FontStyle.Bold);
+            lbl = new Label();
+            lbl.Text = caption;
+            lbl.AutoSize = true;
+            lbl.Padding = new Padding(2);
+            lbl.TextAlign = ContentAlignment.MiddleCenter;
+            lbl.Dock = DockStyle.Fill;
+            lbl.Font = new Font(lbl.Font.FontFamily, lbl.Font.Size + size, FontStyle.Bold);
 
             pane.ColumnCount = 1;
             pane.ColumnStyles.Add(new ColumnStyle());
             pane.RowCount = 1;
             pane.RowStyles.Add(new RowStyle());
-            pane.Controls.Add(headline);
-
-
-            lbl = headline;
+            pane.Controls.Add(lbl);
         }
     }
 }

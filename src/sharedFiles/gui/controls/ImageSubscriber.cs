@@ -11,9 +11,8 @@ namespace gui
 
         public ImageSubscriber(string imageName)
         {
-            PictureBox pbx = new PictureBox();
-            pictureBox = pbx;
-            pbx.AutoSize = true;
+            pictureBox = new PictureBox();
+            pictureBox.AutoSize = true;
             pictureBox.SizeMode = PictureBoxSizeMode.AutoSize;
             pictureBox.Anchor = AnchorStyles.None;
 

@@ -15,22 +15,22 @@ namespace gui
         public LEDSubscriber(int ch_id, string caption)
             : base(ch_id)
         {
-            Label lbl = new Label();
-            Label hv = new Label();
+            lblName = new Label();
+            lblValue = new Label();
 
             // Label
-            lbl.AutoSize = true;
-            lbl.Padding = new Padding(2);
-            lbl.TextAlign = ContentAlignment.MiddleLeft;
-            lbl.Dock = DockStyle.Fill;
-            lbl.Text = caption;
+            lblName.AutoSize = true;
+            lblName.Padding = new Padding(2);
+            lblName.TextAlign = ContentAlignment.MiddleLeft;
+            lblName.Dock = DockStyle.Fill;
+            lblName.Text = caption;
 
             // Lamp
-            hv.AutoSize = true;
-            hv.Padding = new Padding(2);
-            hv.ImageAlign = ContentAlignment.MiddleLeft;
-            hv.Dock = DockStyle.Fill;
-            hv.Text = "   ";
+            lblValue.AutoSize = true;
+            lblValue.Padding = new Padding(2);
+            lblValue.ImageAlign = ContentAlignment.MiddleLeft;
+            lblValue.Dock = DockStyle.Fill;
+            lblValue.Text = "   ";
 
             ImageList ilst = new ImageList();
             ResourceManager rm = new ResourceManager("gui.gui", Assembly.GetExecutingAssembly());
@@ -38,8 +38,8 @@ namespace gui
             ilst.Images.Add("green", (Image)rm.GetObject("LED_GREEN_ON"));
             ilst.Images.Add("yellow", (Image)rm.GetObject("LED_YELLOW_ON"));
             ilst.Images.Add("red", (Image)rm.GetObject("LED_RED_ON"));
-            hv.ImageList = ilst;
-            hv.ImageIndex = 0;
+            lblValue.ImageList = ilst;
+            lblValue.ImageIndex = 0;
 
 
             pane.ColumnCount = 2;
@@ -47,14 +47,11 @@ namespace gui
             pane.ColumnStyles.Add(new ColumnStyle(SizeType.Percent,100.0f));
             pane.RowCount = 1;
             pane.RowStyles.Add(new RowStyle());
-            pane.Controls.Add(hv);
-            pane.Controls.Add(lbl);
+            pane.Controls.Add(lblValue);
+            pane.Controls.Add(lblName);
 
             pane.Blink = true;
             State = 8; // Off
-
-            lblName = lbl;
-            lblValue = hv;
 
             dataOut.Type = "LED";
             dataOut.Name = caption;
